@@ -124,6 +124,7 @@ public class DialogBox : MonoBehaviour {
 			
 			if (box != null) 
 			{
+				box.homeButton.gameObject.SetActive(true);
 			}
 		}
 	}

@@ -271,6 +271,12 @@ public class FacebookManager : MonoBehaviour {
     public void Share(System.Action<bool> callback = null){
 		if (!Game.isConnectedToInternet) {
 			DialogBox.Show ("No Internet", "Check your internet connection", "OK", null, false,null,false,false,2f);
+		} else {
+			FB.ShareLink(new Uri(Constants.APP_URL), Constants.SHARE_MSG, Constants.SHARE_MSG, null, (IShareResult result) => {
+				if (callback != null) {
+					callback(string.IsNullOrEmpty(result.Error) && !result.Cancelled);
+				}
+			});
 		}
 	}
     #endregion

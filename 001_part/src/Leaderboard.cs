@@ -189,7 +189,7 @@ public class Leaderboard : MonoBehaviour {
 
 			int myPosition = leaderboardAroundPlayer[0].Position;
 
-			if( myPosition > 10 )
+			if( myPosition >= 10 )
 			{
 				mMyLeaderboardEntry = new LeaderboardEntry( leaderboardAroundPlayer[0] );
 			}
@@ -268,7 +268,7 @@ public class Leaderboard : MonoBehaviour {
 			
 			int myPosition = leaderboardAroundPlayer[0].Position;
 			
-			if( myPosition > 10 )
+			if( myPosition >= 10 )
 			{
 				mMyTopleaderboardEntry = new LeaderboardEntry( leaderboardAroundPlayer[0] );
 			}

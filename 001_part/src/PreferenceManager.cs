@@ -193,9 +193,10 @@ public class PreferenceManager : MonoBehaviour {
 
 	public static string playerId {
 		get {
-			// The getter does not store its fallback, so it is recomputed on every read until the
-			// setter runs.
-			return PlayerPrefs.GetString ("playerId", Constants.RandomString(6));
+			if (!PlayerPrefs.HasKey ("playerId")) {
+				playerId = Constants.RandomString(6);
+			}
+			return PlayerPrefs.GetString ("playerId");
 		}
 		set {
 			PlayerPrefs.SetString ("playerId", value);

@@ -66,6 +66,7 @@ public class RoomSelector : MonoBehaviour
 
         level = PlayFabManager.instance.playerLevel;
         mXPText.text = "LEVEL " + level;
+        updateRoomsBasedonPlayerLevel();
 
         // If the lookup fails, mAdHelper keeps the reference from an earlier show.
         GameObject adHelper = GameObject.Find("AdHelper");

@@ -48,6 +48,7 @@ public class TitleScene : MonoBehaviour
 		PlayFabManager.OnLoginCallback += onPlayfablogin;
 		PlayFabManager.OnPlayfabSetupCompleteCallback += onPlayfabSetupComplete;
 		PlayFabManager.onPlayerNameUpdatedEvent += onPlayerNameUpdated;
+		PlayFabManager.OnPlayerXPModifiedEvent += onXpUpdated;
 		Currency.OnPlayerCoinsUpdatedEvent += onCurrencyUpdated;
 
 		ProfileSelector.onProfileUpdated += onPlayerChangedProfile;
@@ -69,6 +70,7 @@ public class TitleScene : MonoBehaviour
 		PlayFabManager.OnLoginCallback -= onPlayfablogin;
 		PlayFabManager.OnPlayfabSetupCompleteCallback -= onPlayfabSetupComplete;
 		PlayFabManager.onPlayerNameUpdatedEvent -= onPlayerNameUpdated;
+		PlayFabManager.OnPlayerXPModifiedEvent -= onXpUpdated;
 		Currency.OnPlayerCoinsUpdatedEvent -= onCurrencyUpdated;
 
 		ProfileSelector.onProfileUpdated -= onPlayerChangedProfile;
@@ -266,6 +268,7 @@ public class TitleScene : MonoBehaviour
 
 	void playBG()
     {
+		onBgSoundStateChanged(PreferenceManager.isSoundEnabled);
 	}
 
 	public void onLoginViaFacebook()
