@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +27,7 @@ public abstract class SceneTest : IDisposable
 
 	public void Dispose()
 	{
-		Engine.Reset();
+				Engine.Reset();
 		Directory.Delete(mDataDir, true);
 	}
 
@@ -41,7 +44,18 @@ public abstract class SceneTest : IDisposable
 		return Do(login);
 	}
 
-	protected static PlayFab.PlayFabAccount Server { get { return PlayFab.PlayFabClientAPI.Find(PlayFabManager.instance.playFabID); } }
+	// Another client signs in and posts its statistics and public data.
+	protected static string OtherPlayer(string id, int level, int wins)
+	{
+		PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { TitleId = PlayFabSettings.TitleId, CustomId = id, CreateAccount = true }, null, null);
+		PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = id }, null, null);
+		PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new List<StatisticUpdate> {
+			new StatisticUpdate { StatisticName = "MaxLevelLeaderboard", Value = level }, new StatisticUpdate { StatisticName = "HighScoreLeaderboard", Value = wins } } }, null, null);
+		PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Permission = UserDataPermission.Public, Data = new Dictionary<string, string> { ["level"] = level.ToString(), ["winCount"] = wins.ToString() } }, null, null);
+		return PlayFabClientAPI.Accounts.Find(a => a.CustomId == id).PlayFabId;
+	}
+
+	protected static PlayFabAccount Server { get { return PlayFabClientAPI.Find(PlayFabManager.instance.playFabID); } }
 
 	protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 }

@@ -148,15 +148,6 @@ public class TitleSceneTests : SceneTest
 		Assert.Equal("", Constants.PRIVATE_ROOM_CODE);
 	}
 
-	static void OtherPlayer(string id, int level, int wins)
-	{
-		PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { TitleId = PlayFabSettings.TitleId, CustomId = id, CreateAccount = true }, null, null);
-		PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = id }, null, null);
-		PlayFabClientAPI.UpdatePlayerStatistics(new UpdatePlayerStatisticsRequest { Statistics = new System.Collections.Generic.List<StatisticUpdate> {
-			new StatisticUpdate { StatisticName = "MaxLevelLeaderboard", Value = level }, new StatisticUpdate { StatisticName = "HighScoreLeaderboard", Value = wins } } }, null, null);
-		PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Permission = UserDataPermission.Public, Data = new System.Collections.Generic.Dictionary<string, string> { ["level"] = level.ToString(), ["winCount"] = wins.ToString() } }, null, null);
-	}
-
 	static string Lines(params string[] lines) { return string.Join(Environment.NewLine, lines) + Environment.NewLine; }
 
 	[Fact]

@@ -100,7 +100,16 @@ namespace UnityEngine
 				Send(mb, "Awake");
 			}
 			if (mb.enabled && !mb.mDestroyed && mb.gameObject.activeInHierarchy)
-				Send(mb, "OnEnable");
+				Enable(mb, true);
+		}
+
+		// OnEnable and OnDisable are sent on a change of state only.
+		internal static void Enable(MonoBehaviour mb, bool enable)
+		{
+			if (mb.mEnabledSent == enable)
+				return;
+			mb.mEnabledSent = enable;
+			Send(mb, enable ? "OnEnable" : "OnDisable");
 		}
 
 		internal static void Deactivate(GameObject go)
@@ -109,8 +118,8 @@ namespace UnityEngine
 			Collect(go, list);
 			foreach (GameObject o in list)
 				foreach (Component c in o.mComponents.ToArray())
-					if (c is MonoBehaviour mb && mb.mAwake && mb.enabled)
-						Send(mb, "OnDisable");
+					if (c is MonoBehaviour mb)
+						Enable(mb, false);
 			mCoroutines.RemoveAll(co => !co.mOwner.gameObject.activeInHierarchy);
 		}
 

@@ -99,8 +99,8 @@ namespace UnityEngine
 				Engine.DestroyGameObject(go);
 			else if (obj is Component c)
 			{
-				if (c.gameObject.activeInHierarchy)
-					Engine.Send(c, "OnDisable");
+				if (c is MonoBehaviour mb)
+					Engine.Enable(mb, false);
 				c.mDestroyed = true;
 				c.gameObject.mComponents.Remove(c);
 			}
@@ -225,7 +225,7 @@ namespace UnityEngine
 					return;
 				mEnabled = value;
 				if (gameObject != null && gameObject.activeInHierarchy && this is MonoBehaviour mb && mb.mAwake)
-					Engine.Send(this, value ? "OnEnable" : "OnDisable");
+					Engine.Enable(mb, value);
 			}
 		}
 	}
@@ -240,9 +240,9 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool mAwake, mStarted;
+		internal bool mAwake, mStarted, mEnabledSent;
 
-		internal void ResetLifecycle() { mAwake = false; mStarted = false; }
+		internal void ResetLifecycle() { mAwake = mStarted = mEnabledSent = false; }
 
 		public void Invoke(string methodName, float time)
 		{
