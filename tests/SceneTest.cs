@@ -25,7 +25,7 @@ public abstract class SceneTest : IDisposable
 		Engine.Reset();
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 				Engine.Reset();
 		Directory.Delete(mDataDir, true);

@@ -594,9 +594,9 @@ public class PlayFabManager : MonoBehaviour
 			FacebookManager.instance.facebookFullName = result.InfoResultPayload.AccountInfo.FacebookInfo.FullName;
 			FacebookManager.instance.facebookID = result.InfoResultPayload.AccountInfo.FacebookInfo.FacebookId;
 			PlayerPrefs.SetString ("ProfileName", FacebookManager.instance.facebookFullName);
-			UpdateUserData ("facebookID", result.InfoResultPayload.AccountInfo.FacebookInfo.FacebookId, false);
 			if(OnLoginCallback != null)
 				OnLoginCallback(true, LoginType.Facebook, result.NewlyCreated, null);
+			UpdateUserData ("facebookID", result.InfoResultPayload.AccountInfo.FacebookInfo.FacebookId, false);
 
 			UpdateUserTitleDisplayName (OriginalPlayerName);
 		}, (error) => {
