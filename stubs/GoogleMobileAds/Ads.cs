@@ -29,8 +29,7 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public int Width, Height;
-		public static readonly AdSize Banner = new AdSize { Width = 320, Height = 50 };
+		public static readonly AdSize Banner = new AdSize();
 	}
 
 	public enum AdPosition { Top, Bottom }
@@ -39,7 +38,6 @@ namespace GoogleMobileAds.Api
 
 	public class Reward : EventArgs
 	{
-		public string Type;
 		public double Amount;
 	}
 
@@ -99,7 +97,7 @@ namespace GoogleMobileAds.Api
 			AdLog.Add("reward video shown");
 			Engine.Post(() =>
 			{
-				OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+				OnAdRewarded?.Invoke(this, new Reward { Amount = 1 });
 				Engine.Post(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
 			});
 		}

@@ -55,7 +55,7 @@ namespace PlayFab
 		static string sLoadedFrom;
 		static PlayFabAccount sSession;
 
-		static string StorePath { get { return Path.Combine(Application.dataPath, "playfab.json"); } }
+		static string StorePath { get { return Path.Combine(Application.persistentDataPath, "playfab.json"); } }
 
 		// The server's accounts, as stored.
 		public static List<PlayFabAccount> Accounts

@@ -115,7 +115,7 @@ namespace UnityEngine
 		}
 
 		static Store sStore;
-		static string FilePath { get { return Path.Combine(Application.dataPath, "PlayerPrefs.json"); } }
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
 		static Store Data
 		{
@@ -158,7 +158,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
-		public bool isDone { get { return true; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture { get { return error == null ? Texture2D.FromBytes(bytes, Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath)) : null; } }
 
@@ -215,7 +214,6 @@ namespace UnityEngine.SceneManagement
 
 	public class AsyncOperation
 	{
-		public bool isDone { get; internal set; }
 	}
 
 	public static class SceneManager
@@ -223,7 +221,6 @@ namespace UnityEngine.SceneManagement
 		static readonly List<(string name, Action build)> sScenes = new List<(string, Action)>();
 		static Scene sActive = new Scene { name = "", buildIndex = -1 };
 		static Scene? sPending;
-		static AsyncOperation sPendingOp;
 
 		// The host registers each scene it can build, in build order.
 		public static void Register(string name, Action build)
@@ -248,8 +245,8 @@ namespace UnityEngine.SceneManagement
 		// The load takes place at the end of the current frame, as in Unity.
 		public static void LoadScene(string name) { sPending = Resolve(name); }
 		public static void LoadScene(int buildIndex) { sPending = Resolve(buildIndex); }
-		public static AsyncOperation LoadSceneAsync(string name) { LoadScene(name); return sPendingOp = new AsyncOperation(); }
-		public static AsyncOperation LoadSceneAsync(int buildIndex) { LoadScene(buildIndex); return sPendingOp = new AsyncOperation(); }
+		public static AsyncOperation LoadSceneAsync(string name) { LoadScene(name); return new AsyncOperation(); }
+		public static AsyncOperation LoadSceneAsync(int buildIndex) { LoadScene(buildIndex); return new AsyncOperation(); }
 
 		internal static void LoadPending()
 		{
@@ -265,9 +262,6 @@ namespace UnityEngine.SceneManagement
 			if (scene.buildIndex >= 0)
 				sScenes[scene.buildIndex].build();
 			Engine.EndLoad();
-			if (sPendingOp != null)
-				sPendingOp.isDone = true;
-			sPendingOp = null;
 		}
 
 		internal static void Reset()

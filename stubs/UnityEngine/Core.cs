@@ -84,7 +84,7 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 	}
 
-	public enum KeyCode { None, Backspace, Return, Escape, Space }
+	public enum KeyCode { None, Escape }
 
 	public static class Input
 	{
@@ -111,7 +111,7 @@ namespace UnityEngine
 		}
 
 		// Folder of the saved preferences and the PlayFab stand-in's store (GAME_DATA_DIR).
-		public static string dataPath
+		public static string persistentDataPath
 		{
 			get
 			{
@@ -156,7 +156,6 @@ namespace UnityEngine
 	{
 		static readonly System.Random sRandom = new System.Random();
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)sRandom.NextDouble() * (max - min); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]

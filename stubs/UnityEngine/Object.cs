@@ -147,7 +147,6 @@ namespace UnityEngine
 				Engine.mRoots.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return mActive; } }
 		public bool activeInHierarchy
 		{
@@ -271,8 +270,6 @@ namespace UnityEngine
 
 		// Objects here sit at the scene's root space, so rotation and localRotation are one value.
 		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-		public int childCount { get { return mChildren.Count; } }
-		public Transform GetChild(int index) { return mChildren[index]; }
 
 		public Transform parent
 		{
