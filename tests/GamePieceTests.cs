@@ -278,7 +278,7 @@ public class GamePieceTests : SceneTest
 	public async Task WebClientPostsTheFormAndItsHeaders()
 	{
 		var listener = new HttpListener();
-		int port = new System.Random().Next(20000, 40000);
+		int port = WelneriaTests.FreePort();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
 		Task<HttpListenerContext> next = listener.GetContextAsync();

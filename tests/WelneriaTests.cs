@@ -9,7 +9,7 @@ using Xunit;
 
 public class WelneriaTests
 {
-	static int FreePort()
+	internal static int FreePort()
 	{
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
