@@ -15,7 +15,7 @@ public class SoundManager : MonoBehaviour
 
 	public void playSfx(int index)
 	{
-		if (PreferenceManager.isSoundEnabled && index >= 0 && index < mSfxSounds.Length)
+		if (PreferenceManager.isSoundEnabled)
 		{
 			mSfxSounds[index].Play();
 		}
