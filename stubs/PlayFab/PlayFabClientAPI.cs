@@ -115,10 +115,18 @@ namespace PlayFab
 			public PlayFabFailure(PlayFabError error) { Error = error; }
 		}
 
-		static PlayFabAccount NewAccount()
+		// The account that the sign-in names, made when it has none and the request asks for one.
+		static PlayFabAccount FindOrCreate(Predicate<PlayFabAccount> match, bool? createAccount, out bool created)
 		{
-			var account = new PlayFabAccount { PlayFabId = (0x1000 + Accounts.Count).ToString("X") + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper() };
-			Accounts.Add(account);
+			PlayFabAccount account = Accounts.Find(match);
+			created = account == null && createAccount == true;
+			if (account == null && !created)
+				throw new PlayFabFailure(Fail(PlayFabErrorCode.AccountNotFound, "User not found"));
+			if (created)
+			{
+				account = new PlayFabAccount { PlayFabId = (0x1000 + Accounts.Count).ToString("X") + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper() };
+				Accounts.Add(account);
+			}
 			return account;
 		}
 
@@ -176,15 +184,8 @@ namespace PlayFab
 				CheckTitle(request.TitleId);
 				if (string.IsNullOrEmpty(request.CustomId))
 					throw new PlayFabFailure(Fail(PlayFabErrorCode.InvalidParams, "Invalid input parameters"));
-				PlayFabAccount account = Accounts.Find(a => a.CustomId == request.CustomId);
-				bool created = account == null && request.CreateAccount == true;
-				if (account == null && !created)
-					throw new PlayFabFailure(Fail(PlayFabErrorCode.AccountNotFound, "User not found"));
-				if (created)
-				{
-					account = NewAccount();
-					account.CustomId = request.CustomId;
-				}
+				PlayFabAccount account = FindOrCreate(a => a.CustomId == request.CustomId, request.CreateAccount, out bool created);
+				account.CustomId = request.CustomId;
 				return SignIn(account, created, request.InfoRequestParameters);
 			}, resultCallback, errorCallback, customData);
 		}
@@ -203,12 +204,7 @@ namespace PlayFab
 			{
 				CheckTitle(request.TitleId);
 				Facebook.Unity.FB.User user = FacebookUser(request.AccessToken);
-				PlayFabAccount account = Accounts.Find(a => a.FacebookId == user.Id);
-				bool created = account == null && request.CreateAccount == true;
-				if (account == null && !created)
-					throw new PlayFabFailure(Fail(PlayFabErrorCode.AccountNotFound, "User not found"));
-				if (created)
-					account = NewAccount();
+				PlayFabAccount account = FindOrCreate(a => a.FacebookId == user.Id, request.CreateAccount, out bool created);
 				account.FacebookId = user.Id;
 				account.FacebookName = user.Name;
 				return SignIn(account, created, request.InfoRequestParameters);
