@@ -27,7 +27,7 @@ public abstract class SceneTest : IDisposable
 
 	public virtual void Dispose()
 	{
-				Engine.Reset();
+		Engine.Reset();
 		Directory.Delete(mDataDir, true);
 	}
 

@@ -201,12 +201,14 @@ public class Dialog : MonoBehaviour
 
 		if (isImageField) 
 		{
+			body.gameObject.SetActive (false);
 			TextMeshProUGUI tvBody = imageBody.transform.Find("TITLE").GetComponent<TextMeshProUGUI>();
 
 			Image imgBody = imageBody.transform.Find("Image").GetComponent<Image>();
 
 			tvBody.text = bodyText;
 			imgBody.sprite = img;
+			imageBody.SetActive (true);
 
 		} else 
 		{
@@ -253,6 +255,7 @@ public class Dialog : MonoBehaviour
 			
 			tvBody.text = bodyText;
 			imgBody.sprite = img;
+			imageBody.SetActive (true);
 
 		}
 		else {
