@@ -73,6 +73,14 @@ namespace PlayFab
 
 		public static PlayFabAccount Find(string playFabId) { return Accounts.Find(a => a.PlayFabId == playFabId); }
 
+		static PlayFabAccount Existing(string playFabId)
+		{
+			PlayFabAccount account = Find(playFabId);
+			if (account == null)
+				throw new PlayFabFailure(Fail(PlayFabErrorCode.AccountNotFound, "User not found"));
+			return account;
+		}
+
 		static void Save() { File.WriteAllText(StorePath, JsonSerializer.Serialize(Accounts)); }
 
 		internal static void Reset() { sAccounts = null; sSession = null; }
@@ -152,7 +160,7 @@ namespace PlayFab
 				{
 					PlayFabId = a.PlayFabId,
 					TitleInfo = new UserTitleInfo { DisplayName = a.DisplayName },
-					FacebookInfo = a.FacebookId == null ? null : new UserFacebookInfo { FacebookId = a.FacebookId, FullName = a.FacebookName }
+					FacebookInfo = FacebookInfo(a)
 				};
 			if (p.GetPlayerProfile)
 				payload.PlayerProfile = Profile(a);
@@ -164,6 +172,7 @@ namespace PlayFab
 		}
 
 		static PlayerProfileModel Profile(PlayFabAccount a) { return new PlayerProfileModel { PlayerId = a.PlayFabId, DisplayName = a.DisplayName, AvatarUrl = a.AvatarUrl }; }
+		static UserFacebookInfo FacebookInfo(PlayFabAccount a) { return a.FacebookId == null ? null : new UserFacebookInfo { FacebookId = a.FacebookId, FullName = a.FacebookName }; }
 
 		static Dictionary<string, UserDataRecord> Records(PlayFabAccount a, IEnumerable<string> keys, bool publicOnly)
 		{
@@ -247,9 +256,7 @@ namespace PlayFab
 		{
 			Call(true, () =>
 			{
-				PlayFabAccount account = request.PlayFabId == null ? sSession : Find(request.PlayFabId);
-				if (account == null)
-					throw new PlayFabFailure(Fail(PlayFabErrorCode.AccountNotFound, "User not found"));
+				PlayFabAccount account = request.PlayFabId == null ? sSession : Existing(request.PlayFabId);
 				return new GetUserDataResult { Data = Records(account, request.Keys ?? account.Data.Keys.ToList(), account != sSession) };
 			}, resultCallback, errorCallback, customData);
 		}
@@ -357,7 +364,7 @@ namespace PlayFab
 					FriendPlayFabId = a.PlayFabId,
 					TitleDisplayName = a.DisplayName,
 					Profile = Profile(a),
-					FacebookInfo = a.FacebookId == null ? null : new UserFacebookInfo { FacebookId = a.FacebookId, FullName = a.FacebookName }
+					FacebookInfo = FacebookInfo(a)
 				}).ToList()
 			}, resultCallback, errorCallback, customData);
 		}
@@ -366,8 +373,7 @@ namespace PlayFab
 		{
 			Call(true, () =>
 			{
-				if (Find(request.FriendPlayFabId) == null)
-					throw new PlayFabFailure(Fail(PlayFabErrorCode.AccountNotFound, "User not found"));
+				Existing(request.FriendPlayFabId);
 				bool created = !sSession.Friends.Contains(request.FriendPlayFabId);
 				if (created)
 					sSession.Friends.Add(request.FriendPlayFabId);

@@ -52,6 +52,14 @@ namespace UnityEngine
 			return list;
 		}
 
+		// The object and everything under it.
+		static List<GameObject> Tree(GameObject go)
+		{
+			var list = new List<GameObject>();
+			Collect(go, list);
+			return list;
+		}
+
 		static void Collect(GameObject go, List<GameObject> list)
 		{
 			if (go.mDestroyed || go.mIsAsset)
@@ -82,9 +90,7 @@ namespace UnityEngine
 		{
 			if (mLoading || !go.activeInHierarchy)
 				return;
-			var list = new List<GameObject>();
-			Collect(go, list);
-			foreach (GameObject o in list)
+			foreach (GameObject o in Tree(go))
 				if (o.activeInHierarchy)
 					foreach (Component c in o.mComponents.ToArray())
 						Wake(c);
@@ -114,9 +120,7 @@ namespace UnityEngine
 
 		internal static void Deactivate(GameObject go)
 		{
-			var list = new List<GameObject>();
-			Collect(go, list);
-			foreach (GameObject o in list)
+			foreach (GameObject o in Tree(go))
 				foreach (Component c in o.mComponents.ToArray())
 					if (c is MonoBehaviour mb)
 						Enable(mb, false);
@@ -129,9 +133,7 @@ namespace UnityEngine
 				return;
 			if (go.activeInHierarchy)
 				Deactivate(go);
-			var list = new List<GameObject>();
-			Collect(go, list);
-			foreach (GameObject o in list)
+			foreach (GameObject o in Tree(go))
 			{
 				o.mDestroyed = true;
 				foreach (Component c in o.mComponents)
