@@ -152,8 +152,6 @@ public class FacebookTests : SceneTest
 	[Fact]
 	public void FBManagerSignsInAndOutAndFetchesTheFirstName()
 	{
-		FBManager fb = new GameObject("FBManager").AddComponent<FBManager>();
-		Engine.Run(0.2f);
 		var events = new List<string>();
 		Action login = () => events.Add("in"), logout = () => events.Add("out");
 		Action<string> name = n => events.Add(n);
@@ -162,6 +160,8 @@ public class FacebookTests : SceneTest
 		FBManager.onFBNameRecvd += name;
 		try
 		{
+			FBManager fb = new GameObject("FBManager").AddComponent<FBManager>();
+			Engine.Run(0.2f);
 			fb.onFBBtnTap();
 			Engine.Run(0.2f);
 			fb.fetchPlayerName();

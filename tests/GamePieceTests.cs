@@ -269,11 +269,12 @@ public class GamePieceTests : SceneTest
 	{
 		new GameObject("PlayFabManager").AddComponent<PlayFabManager>();
 		var levels = new List<string>();
-		PlayFabManager.instance.playerXP = 130;
-		Game.GetPlayerLevel((level, xp, up) => levels.Add(level + " " + xp.ToString("0.00") + " " + up));
-		PlayFabManager.instance.playerXP = 300;
-		Game.GetPlayerLevel((level, xp, up) => levels.Add(level + " " + xp.ToString("0.00") + " " + up));
-		Assert.Equal(new[] { "2 0.05 False", "3 0.60 True" }, levels);
+		foreach (int playerXP in new[] { 0, 130, 300 })
+		{
+			PlayFabManager.instance.playerXP = playerXP;
+			Game.GetPlayerLevel((level, xp, up) => levels.Add(level + " " + xp.ToString("0.00") + " " + up));
+		}
+		Assert.Equal(new[] { "0 0.00 False", "2 0.05 True", "3 0.60 True" }, levels);
 
 		string code = Constants.RandomString(6);
 		Assert.Matches("^[A-Z0-9]{6}$", code);

@@ -129,7 +129,7 @@ public class FBManager : MonoBehaviour {
 
 	// Implementer methods (Facebook callback-implementations).
 	private void OnInitComplete(){ // when FB_enabling done
-		if(onFBLoginSuccess != null){ onFBLoginSuccess(); }
+		if(FB.IsLoggedIn && onFBLoginSuccess != null){ onFBLoginSuccess(); }
 	}
 	private void OnHideUnity(bool isGameShown){
 	}

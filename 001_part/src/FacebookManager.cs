@@ -182,14 +182,20 @@ public class FacebookManager : MonoBehaviour {
 
             if (string.IsNullOrEmpty(result.Error))
             {
-                Texture2D screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-
-                screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-                screenshot.Apply();
-                ShareScreenShot(screenshot);
+                StartCoroutine(CaptureScreenShot());
             }
         });
     }
+
+	IEnumerator CaptureScreenShot(){
+		yield return new WaitForEndOfFrame();
+		Texture2D screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+
+		screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+		screenshot.Apply();
+		ShareScreenShot(screenshot);
+		Destroy(screenshot);
+	}
 
 	void ShareScreenShot(Texture2D screenShot){
 		byte[] bytes = screenShot.EncodeToPNG(); 

@@ -41,7 +41,7 @@ public sealed class Game {
 	public static bool didInitializeNotification = false;
 
 	static int curLevel = 0;
-	static int prevLevel = 0;
+	static int prevLevel = -1;
 	static float normalizedXP = 0f;
 
 	public static bool isConnectedToInternet{
@@ -60,7 +60,7 @@ public sealed class Game {
 		int xpMin, xpMax;
 		curLevel = FindMyLevel(PlayFabManager.instance.playerXP, out xpMin, out xpMax);
 
-		if (prevLevel == 0) {
+		if (prevLevel == -1) {
 			prevLevel = curLevel;
 		}
 

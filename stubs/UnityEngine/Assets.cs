@@ -38,7 +38,12 @@ namespace UnityEngine
 
 		static int BigEndian(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
 
-		public void ReadPixels(Rect source, int destX, int destY) { }
+		// The screen can be read once the frame is drawn, as in Unity.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			if (!Engine.mInFrameEnd)
+				throw new InvalidOperationException("ReadPixels was called to read pixels from system frame buffer, while not inside drawing frame.");
+		}
 		public void Apply() { }
 
 		// A PNG of the texture's size; pixels are not kept, so it is black.

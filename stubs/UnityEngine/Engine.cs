@@ -15,6 +15,7 @@ namespace UnityEngine
 		internal static List<PendingInvoke> mInvokes = new List<PendingInvoke>();
 		internal static List<Coroutine> mCoroutines = new List<Coroutine>();
 		internal static bool mLoading;
+		internal static bool mInFrameEnd;
 		static List<Action> mPosted = new List<Action>();
 		static List<Func<bool>> mFrameTasks = new List<Func<bool>>();
 		static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
@@ -212,7 +213,7 @@ namespace UnityEngine
 				}
 
 			foreach (Coroutine co in mCoroutines.ToArray())
-				if (co.mResumeAt <= Time.time && co.mResumeFrame <= frameCount)
+				if (!co.mAtFrameEnd && co.mResumeAt <= Time.time && co.mResumeFrame <= frameCount)
 					Step(co);
 
 			foreach (Func<bool> task in mFrameTasks.ToArray())
@@ -222,6 +223,13 @@ namespace UnityEngine
 				if (!again)
 					mFrameTasks.Remove(task);
 			}
+
+			// The frame is drawn; coroutines waiting for its end run now.
+			mInFrameEnd = true;
+			foreach (Coroutine co in mCoroutines.ToArray())
+				if (co.mAtFrameEnd)
+					Step(co);
+			mInFrameEnd = false;
 
 			Input.EndFrame();
 			SceneManagement.SceneManager.LoadPending();
@@ -263,6 +271,7 @@ namespace UnityEngine
 					continue;
 				}
 				co.mResumeAt = top.Current is WaitForSeconds w ? Time.time + w.mSeconds : 0f;
+				co.mAtFrameEnd = top.Current is WaitForEndOfFrame;
 				co.mResumeFrame = frameCount + 1;
 				return;
 			}
@@ -275,4 +284,6 @@ namespace UnityEngine
 		internal float mSeconds;
 		public WaitForSeconds(float seconds) { mSeconds = seconds; }
 	}
+
+	public class WaitForEndOfFrame { }
 }

@@ -235,6 +235,7 @@ namespace UnityEngine
 		internal Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal float mResumeAt;
 		internal int mResumeFrame;
+		internal bool mAtFrameEnd;
 	}
 
 	public class MonoBehaviour : Behaviour
