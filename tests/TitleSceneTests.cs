@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -183,13 +184,25 @@ public class TitleSceneTests : SceneTest
 	public void DailyBonusIsGivenOnceADay()
 	{
 		Program.Start();
-		PreferenceManager.playDate = Convert.ToString(DateTime.Now.AddDays(-1));
-		Assert.Contains("title: DAILY BONUS", Do("TitleScene onLoginAsGuest"));
-		Assert.Equal(0, Server.Coins);
-		Assert.Contains("coins: 300", Do("click okButton"));
-		Assert.Equal(300, Server.Coins);
-		Assert.DoesNotContain("DAILY BONUS", Do("scene IntroScene"));
-		Assert.Equal(300, Server.Coins);
+		PreferenceManager.playDate = Convert.ToString(DateTime.Now.AddDays(-1), CultureInfo.InvariantCulture);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Assert.Contains("title: DAILY BONUS", Do("TitleScene onLoginAsGuest"));
+			Assert.Equal(0, Server.Coins);
+			Assert.Contains("coins: 300", Do("click okButton"));
+			Assert.Equal(300, Server.Coins);
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			string screen = Do("scene IntroScene");
+			Assert.DoesNotContain("DAILY BONUS", screen);
+			Assert.Contains("coins: 300", screen);
+			Assert.Equal(300, Server.Coins);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

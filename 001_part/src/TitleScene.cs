@@ -573,17 +573,17 @@ public class TitleScene : MonoBehaviour
 		string rewardDate = PreferenceManager.playDate;
 		if (string.IsNullOrEmpty(rewardDate))
 		{
-			rewardDate = System.Convert.ToString(System.DateTime.Now);
+			rewardDate = System.Convert.ToString(System.DateTime.Now, System.Globalization.CultureInfo.InvariantCulture);
 			PreferenceManager.playDate = rewardDate;
 		}
 
-		System.DateTime olderDate = System.Convert.ToDateTime(rewardDate);
+		System.DateTime olderDate = System.Convert.ToDateTime(rewardDate, System.Globalization.CultureInfo.InvariantCulture);
 		System.DateTime newDate = System.DateTime.Now;
 
 		if (newDate.Subtract(olderDate).Days >= 1)
 		{
 			// Give reward
-			string fullDate = System.Convert.ToString(newDate);
+			string fullDate = System.Convert.ToString(newDate, System.Globalization.CultureInfo.InvariantCulture);
 			PreferenceManager.playDate = fullDate;
 			mSoundMgr.playSfx(LEVELUP);
 			DialogBox.Show("Daily Bonus", "You got a daily bonus of <color=" + Constants.SPECIALWORD_COLOR + ">" + Constants.DAILY_BONUS_COINS + "</color> coins!!", "OK", (ok) => {
