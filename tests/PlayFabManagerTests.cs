@@ -69,6 +69,18 @@ public class PlayFabManagerTests : SceneTest
 		Do("click okButton");
 		Assert.True(first == null);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<TitleScene>());
+
+		// A returning player's account is gone when its data is fetched: the sign-in fails, and OK signs in anew.
+		Do("TitleScene onLoginAsGuest");
+		Engine.Reset();
+		TitleSceneBuilder.Register();
+		SceneManager.LoadScene(0);
+		Engine.Run(1f);
+		PlayFabClientAPI.Accounts.Remove(Server);
+		string screen = Do("wait 2");
+		Assert.Contains("body: Login Failed. Please try again.", screen);
+		Assert.DoesNotContain("loadingText", screen);
+		Assert.Contains("coins: 0", Do("click okButton"));
 	}
 
 	[Fact]

@@ -383,6 +383,8 @@ public class PlayFabManager : MonoBehaviour
 				}, (error) =>
 				{
 					Debug.LogError ("OnGetCombinedAccountInfoError " + error.Error);
+					if (OnLoginCallback != null)
+						OnLoginCallback (false, LoginType.None, false, error);
 					HandleConnectionError(error);
 				}, null, null);
 		}

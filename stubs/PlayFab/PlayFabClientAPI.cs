@@ -263,7 +263,11 @@ namespace PlayFab
 
 		public static void GetPlayerCombinedInfo(GetPlayerCombinedInfoRequest request, Action<GetPlayerCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
 		{
-			Call(true, () => new GetPlayerCombinedInfoResult { PlayFabId = sSession.PlayFabId, InfoResultPayload = Payload(sSession, request.InfoRequestParameters) }, resultCallback, errorCallback, customData);
+			Call(true, () =>
+			{
+				PlayFabAccount account = request.PlayFabId == null ? sSession : Existing(request.PlayFabId);
+				return new GetPlayerCombinedInfoResult { PlayFabId = account.PlayFabId, InfoResultPayload = Payload(account, request.InfoRequestParameters) };
+			}, resultCallback, errorCallback, customData);
 		}
 
 		public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
