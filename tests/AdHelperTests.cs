@@ -49,10 +49,19 @@ public class AdHelperTests : SceneTest
 	}
 
 	[Fact]
-	public void AShownInterstitialIsReplacedWhenItCloses()
+	public void AShownOrFailedInterstitialIsReplaced()
 	{
 		mAds.ShowInterstitial();
 		Engine.Run(0.2f);
 		Assert.Equal(new[] { "interstitial shown", "interstitial loaded" }, AdLog.Entries.GetRange(3, 2));
+
+		// One that failed to load is requested again when one is wanted.
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		mAds.RequestInterstitial();
+		mAds.ShowInterstitial();
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		mAds.ShowInterstitial();
+		mAds.ShowInterstitial();
+		Assert.Equal(new[] { "interstitial failed to load", "interstitial failed to load", "interstitial loaded", "interstitial shown" }, AdLog.Entries.GetRange(5, 4));
 	}
 }

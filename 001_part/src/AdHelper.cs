@@ -84,6 +84,8 @@ public class AdHelper : MonoBehaviour
 		#endif
 
 		// Initialize an InterstitialAd.
+		if (interstitial != null)
+			interstitial.Destroy();
 		interstitial = new InterstitialAd(adUnitId);
 		interstitial.OnAdClosed += HandleInterstitialClosed;
 
@@ -171,6 +173,10 @@ public class AdHelper : MonoBehaviour
 		{
 			this.interstitial.Show();
 		} 
+		else
+		{
+			RequestInterstitial();
+		}
 	}
 
 

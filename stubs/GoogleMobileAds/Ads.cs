@@ -1,5 +1,5 @@
-// Stand-in for Google Mobile Ads (AdMob), an ad service: ads load and show at once; a shown interstitial closes on
-// the next frame; a shown reward video rewards, then closes.
+// Stand-in for Google Mobile Ads (AdMob), an ad service: ads load and show at once (an interstitial fails to load
+// without internet); a shown interstitial closes on the next frame; a shown reward video rewards, then closes.
 using System;
 using UnityEngine;
 
@@ -53,8 +53,13 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdClosed;
 
 		public InterstitialAd(string adUnitId) { }
-		public void LoadAd(AdRequest request) { mLoaded = true; AdLog.Add("interstitial loaded"); }
+		public void LoadAd(AdRequest request)
+		{
+			mLoaded = Application.internetReachability != NetworkReachability.NotReachable;
+			AdLog.Add(mLoaded ? "interstitial loaded" : "interstitial failed to load");
+		}
 		public bool IsLoaded() { return mLoaded; }
+		public void Destroy() { mLoaded = false; OnAdClosed = null; }
 
 		public void Show()
 		{
