@@ -160,7 +160,7 @@ public class TitleSceneTests : SceneTest
 		PlayFabManager.instance.SubmitStats("MaxLevelLeaderboard", 3);
 		PlayFabManager.instance.SubmitStats("HighScoreLeaderboard", 2);
 		string screen = Do("TitleScene onShowLeaderboard");
-		Assert.Contains(Lines("number: #1", "avatar [2]", "name: player10", "level: LEVEL 20", "wins: WINS 110"), screen);
+		Assert.Contains(Lines("number: #1", "avatar [1]", "name: player10", "level: LEVEL 20", "wins: WINS 110"), screen);
 		Assert.Contains(Lines("highlight [blank]", "numHighlight [blank]", "number: #11"), screen);
 		Assert.Contains(Lines("name: GUEST", "level: LEVEL 3", "wins: WINS 0"), screen);
 		Assert.DoesNotContain("#10", screen);

@@ -89,7 +89,7 @@ public class DialogBox : MonoBehaviour {
 	{
 
 
-		if (autoClose) 
+		if (autoClose && mInst != null) 
 		{
 			mInst.Invoke("HideDialogIfAutoCloseEnabled", closeDelay);
 		}
@@ -97,10 +97,10 @@ public class DialogBox : MonoBehaviour {
 		if (mInst != null) 
 		{
 			Dialog box = mInst.messageBox;
-			box.HideDialog ();
 			
 			if (box != null) 
 			{
+				box.HideDialog ();
 				box.callback = callback;
 				box.Show(title, body, ok,isImageField,imgsprite,autoClose);
 			}
@@ -112,7 +112,8 @@ public class DialogBox : MonoBehaviour {
 		if (mInst != null) 
 		{
 			Dialog box = mInst.messageBox;
-			box.HideDialog ();
+			if (box != null)
+				box.HideDialog ();
 		}
 	}
 
@@ -196,11 +197,11 @@ public class DialogBox : MonoBehaviour {
 				box.UpdateLoadingScreenText(status);
 				return;
 			}
-			box.HideDialog ();
 			
 			
 			if (box != null) 
 			{
+				box.HideDialog ();
 				box.ShowLoading (status);
 			}
 		}
@@ -264,6 +265,8 @@ public class DialogBox : MonoBehaviour {
 
 	public static string getEditFieldValue()
 	{
+		if (mInst == null)
+			return null;
 		Dialog box = mInst.messageBox;
 		
 		if (box != null) 
@@ -276,7 +279,8 @@ public class DialogBox : MonoBehaviour {
 
 	public static void showSparks()
 	{
-		
+		if (mInst == null)
+			return;
 		Dialog box = mInst.messageBox;
 	}
 

@@ -51,7 +51,8 @@ public class FBManager : MonoBehaviour {
 			gObj.SetActive(true);
 			profileUI.transform.Find("Image").gameObject.SetActive(false);
 
-			mAvatar = (wwww.texture as Texture2D);
+			mAvatar = profTex as Texture2D;
+			wwww.Dispose();
 		}else{
 			GameObject gObj = profileUI.transform.Find("fb").gameObject;
 
@@ -71,8 +72,9 @@ public class FBManager : MonoBehaviour {
 			yield return wwww;
 			profileUI.GetComponent<RawImage>().texture = wwww.texture as Texture2D;
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);
-			Constants.mVatar = (wwww.texture as Texture2D);
+			Constants.mVatar = profileUI.GetComponent<RawImage>().texture as Texture2D;
 			mAvatar = Constants.mVatar;
+			wwww.Dispose();
 		}else{
 			profileUI.GetComponent<RawImage>().texture = Resources.Load<Texture>("avatars/" + PreferenceManager.profileID);
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);

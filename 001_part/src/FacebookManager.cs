@@ -76,9 +76,11 @@ public class FacebookManager : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		if (string.IsNullOrEmpty(www.error)) {
-			Rect rec = new Rect (0, 0, www.texture.width, www.texture.height);
-			profilePic = Sprite.Create (www.texture, rec, new Vector2 (0.5f, 0.5f), 100);
+			Texture2D texture = www.texture;
+			Rect rec = new Rect (0, 0, texture.width, texture.height);
+			profilePic = Sprite.Create (texture, rec, new Vector2 (0.5f, 0.5f), 100);
 		}
+		www.Dispose();
 	}
 	public IEnumerator LoadImage(LoadImageCallback callback){
 		if (profilePic != null) {
@@ -92,11 +94,12 @@ public class FacebookManager : MonoBehaviour {
                 yield return www;
                 if (string.IsNullOrEmpty(www.error))
                 {
-                    Debug.Log("LoadImage " + www.texture.width + " URL " + PlayFabManager.instance.profileURL);
-                    if (www.texture.width > 8)
+                    Texture2D texture = www.texture;
+                    Debug.Log("LoadImage " + texture.width + " URL " + PlayFabManager.instance.profileURL);
+                    if (texture.width > 8)
                     {
-                        Rect rec = new Rect(0, 0, www.texture.width, www.texture.height);
-                        profilePic = Sprite.Create(www.texture, rec, new Vector2(0.5f, 0.5f), 100);
+                        Rect rec = new Rect(0, 0, texture.width, texture.height);
+                        profilePic = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
                         if (callback != null)
                         {
                             callback(true, profilePic);
@@ -117,6 +120,7 @@ public class FacebookManager : MonoBehaviour {
                         callback(false, null);
                     }
                 }
+                www.Dispose();
             }else
             {
                 if (callback != null)

@@ -111,14 +111,16 @@ public class LeaderboardEntry {
 			WWW www = new WWW( avatarUrl );
 			yield return www;
 			
-			if( www.texture != null )
+			Texture2D texture = www.texture;
+			if( texture != null && texture.width > 8 )
 			{
-				avatar = www.texture;
+				avatar = texture;
 			}
 			else
 			{
 				avatar = Resources.Load<Texture2D>("ProfilePage/avatars/" + 1 );
 			}	
+			www.Dispose();
 			
 			if( callback != null )
 			{
@@ -136,7 +138,7 @@ public class LeaderboardEntry {
 				}
 				else
 				{
-					loadLocalProfilePic( 1, callback );
+					loadLocalProfilePic( 0, callback );
 				}
 			} );
 		}

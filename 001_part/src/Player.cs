@@ -320,14 +320,16 @@ public class Player
 			WWW www = new WWW( url );
 			yield return www;
 
-			if( www.texture != null )
+			Texture2D texture = www.texture;
+			if( texture != null && texture.width > 8 )
 			{
-				mProfileUI.GetComponent<RawImage>().texture = www.texture;
+				mProfileUI.GetComponent<RawImage>().texture = texture;
 			}
 			else
 			{
 				mProfileUI.GetComponent<RawImage>().texture = mGuestTextures[ Random.Range(0, mGuestTextures.Length ) ];
 			}
+			www.Dispose();
 		}
 		else
 		{

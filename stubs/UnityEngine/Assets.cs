@@ -157,7 +157,7 @@ namespace UnityEngine
 	}
 
 	// The request is made when the object is created; a coroutine that yields it resumes on the next frame.
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient sClient = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 		public string url { get; private set; }
@@ -167,6 +167,8 @@ namespace UnityEngine
 		public Texture2D texture { get { return error == null ? Texture2D.FromBytes(bytes, Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath)) : null; } }
 
 		public WWW(string url) : this(url, null) { }
+
+		public void Dispose() { }
 
 		public WWW(string url, WWWForm form)
 		{
