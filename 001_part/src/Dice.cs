@@ -65,7 +65,7 @@ public class Dice : MonoBehaviour {
 			mAnimator.enabled = true;
 
 			float[] times = new float[5]{0.5f, 0.3f, 0.7f, 0.8f, 0.65f};
-			Invoke("stopAnimation", times[UnityEngine.Random.Range(0, 4)]);
+			Invoke("stopAnimation", times[UnityEngine.Random.Range(0, times.Length)]);
 		}
 	}
 
@@ -92,7 +92,7 @@ public class Dice : MonoBehaviour {
 		float[] diceRotations = new float[8]{5.95f, 10.89f, 333.5f, 320.0f, 18.2f, 289.6f, 240.4f, 45.2f};
 
 		Transform transform = gameObject.GetComponent(typeof(Transform)) as Transform;
-		float randomRot = diceRotations[UnityEngine.Random.Range(0, diceRotations.Length-1)];
+		float randomRot = diceRotations[UnityEngine.Random.Range(0, diceRotations.Length)];
 
 		transform.rotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, randomRot));
 		mSelection.transform.rotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, randomRot));
@@ -119,7 +119,7 @@ public class Dice : MonoBehaviour {
 			playDiceRollSound();
 			mAnimator.enabled = true;
 			float[] times = new float[5]{0.5f, 0.3f, 0.7f, 0.8f, 0.65f};
-			float val = times[UnityEngine.Random.Range(0, 4)];
+			float val = times[UnityEngine.Random.Range(0, times.Length)];
 			yield return new WaitForSeconds(val);
 			mAnimator.enabled = false;
 			Sprite sprite = Resources.Load<Sprite>("Dice/" + mSprites[endValue-1]);

@@ -193,6 +193,10 @@ public class Leaderboard : MonoBehaviour {
 			{
 				mMyLeaderboardEntry = new LeaderboardEntry( leaderboardAroundPlayer[0] );
 			}
+			else
+			{
+				mMyLeaderboardEntry = null;
+			}
 			
 			levelLeaderboardCallback( true, leaderboardName, mLeaderBoardAroundPlayer );
 		}
@@ -236,6 +240,10 @@ public class Leaderboard : MonoBehaviour {
 			mLeaderBoardAroundPlayer = leaderboardAroundPlayer;
 			PlayFabManager.instance.GetMyPlayerLeaderboard( "MaxLevelLeaderboard", 1, MyPlayerInLeaderboard );
 		}
+		else
+		{
+			winsLeaderboardCallback( false, leaderboardName, null );
+		}
 	}
 
 	/// <summary>
@@ -251,6 +259,10 @@ public class Leaderboard : MonoBehaviour {
 			mLeaderBoardTopPlayers = leaderboardAroundPlayer;
 			PlayFabManager.instance.GetMyPlayerLeaderboard( "HighScoreLeaderboard", 1, MyPlayerInTopboards );
 		
+		}
+		else
+		{
+			winsLeaderboardCallback( false, leaderboardName, null );
 		}
 	}
 	
@@ -271,6 +283,10 @@ public class Leaderboard : MonoBehaviour {
 			if( myPosition >= 10 )
 			{
 				mMyTopleaderboardEntry = new LeaderboardEntry( leaderboardAroundPlayer[0] );
+			}
+			else
+			{
+				mMyTopleaderboardEntry = null;
 			}
 			
 			winsLeaderboardCallback( true, leaderboardName, mLeaderBoardTopPlayers );

@@ -19,7 +19,7 @@ public class Loader : MonoBehaviour {
 	{
 		
 		Quaternion rotation = Quaternion.Euler ( new Vector3( 0, 0, zVar) * Time.deltaTime);
-		thisTransform.rotation = thisTransform.localRotation * rotation;
+		thisTransform.localRotation = thisTransform.localRotation * rotation;
 
 	}
 }

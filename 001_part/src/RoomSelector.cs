@@ -59,8 +59,7 @@ public class RoomSelector : MonoBehaviour
     {
         isShowing = true;
 
-        // Cached copy. The reward handler adds to it, while onCurrencyUpdated overwrites the text
-        // with the new total.
+        // Cached copy. The reward handler and onCurrencyUpdated overwrite the text with the new total.
         coins = PlayFabManager.instance.currency.totalCoins;
         mCoinsText.text = coins.ToString();
 
@@ -232,8 +231,8 @@ public class RoomSelector : MonoBehaviour
     void onRewardForVideoWatched()
     {
         mSoundMgr.playSfx((int)SoundManager.SFX.COINS_ADDITION);
-        // Updates the displayed total only. It adds REWARD_COINS to the cached value.
-        coins = coins + Constants.REWARD_COINS;
+        // Updates the displayed total only, from the player's current total.
+        coins = PlayFabManager.instance.currency.totalCoins;
         mCoinsText.text = coins.ToString();
     }
     /// <summary>

@@ -33,11 +33,12 @@ public class WebClient : MonoBehaviour {
 
 	public void POST(string url, WWWForm form)
 	{
-		form.headers.Add("Access-Control-Allow-Credentials", "true");
-		form.headers.Add("Access-Control-Allow-Headers", "Accept, X-Access-Token,X-Application-Name, X-Request-Sent-Time");
-		form.headers.Add("Access-Control-Allow-Methods", "GET, POST, OPTIONS");
-		form.headers.Add("Access-Control-Allow-Origin", "*");
-		WWW www = new WWW(url, form);
+		System.Collections.Generic.Dictionary<string, string> headers = form.headers;
+		headers.Add("Access-Control-Allow-Credentials", "true");
+		headers.Add("Access-Control-Allow-Headers", "Accept, X-Access-Token,X-Application-Name, X-Request-Sent-Time");
+		headers.Add("Access-Control-Allow-Methods", "GET, POST, OPTIONS");
+		headers.Add("Access-Control-Allow-Origin", "*");
+		WWW www = new WWW(url, form.data, headers);
 		StartCoroutine(postData(www));
 	}
 

@@ -150,10 +150,26 @@ namespace UnityEngine
 	{
 		internal List<KeyValuePair<string, string>> mFields = new List<KeyValuePair<string, string>>();
 		internal List<(string field, byte[] data, string fileName)> mFiles = new List<(string, byte[], string)>();
-		public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
+		readonly string mBoundary = Guid.NewGuid().ToString("N");
+
+		// A new dictionary each time, as in Unity: what is added to it is not kept.
+		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { ["Content-Type"] = Content().Headers.ContentType.ToString() }; } }
+		public byte[] data { get { return Content().ReadAsByteArrayAsync().Result; } }
 
 		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null) { mFiles.Add((fieldName, contents, fileName)); }
+
+		internal HttpContent Content()
+		{
+			if (mFiles.Count == 0)
+				return new FormUrlEncodedContent(mFields);
+			var multi = new MultipartFormDataContent(mBoundary);
+			foreach (var f in mFields)
+				multi.Add(new StringContent(f.Value), f.Key);
+			foreach (var f in mFiles)
+				multi.Add(new ByteArrayContent(f.data), f.field, f.fileName ?? f.field);
+			return multi;
+		}
 	}
 
 	// The request is made when the object is created; a coroutine that yields it resumes on the next frame.
@@ -166,11 +182,13 @@ namespace UnityEngine
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture { get { return error == null ? Texture2D.FromBytes(bytes, Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath)) : null; } }
 
-		public WWW(string url) : this(url, null) { }
+		public WWW(string url) : this(url, HttpMethod.Get, null, null) { }
+
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, HttpMethod.Post, new ByteArrayContent(postData), headers) { }
 
 		public void Dispose() { }
 
-		public WWW(string url, WWWForm form)
+		WWW(string url, HttpMethod method, HttpContent content, Dictionary<string, string> headers)
 		{
 			this.url = url;
 			try
@@ -181,23 +199,10 @@ namespace UnityEngine
 					bytes = File.ReadAllBytes(uri.LocalPath);
 					return;
 				}
-				var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, uri);
-				if (form != null)
-				{
-					if (form.mFiles.Count == 0)
-						request.Content = new FormUrlEncodedContent(form.mFields);
-					else
-					{
-						var multi = new MultipartFormDataContent();
-						foreach (var f in form.mFields)
-							multi.Add(new StringContent(f.Value), f.Key);
-						foreach (var f in form.mFiles)
-							multi.Add(new ByteArrayContent(f.data), f.field, f.fileName ?? f.field);
-						request.Content = multi;
-					}
-					foreach (var h in form.headers)
-						request.Headers.TryAddWithoutValidation(h.Key, h.Value);
-				}
+				var request = new HttpRequestMessage(method, uri) { Content = content };
+				foreach (var h in headers ?? new Dictionary<string, string>())
+					if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value))
+						content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				HttpResponseMessage response = sClient.Send(request);
 				bytes = response.Content.ReadAsByteArrayAsync().Result;
 				if (!response.IsSuccessStatusCode)
