@@ -81,6 +81,9 @@ namespace PlayFab
 			return account;
 		}
 
+		// The account a request names, else the signed-in one.
+		static PlayFabAccount Named(string playFabId) { return playFabId == null ? sSession : Existing(playFabId); }
+
 		static void Save() { File.WriteAllText(StorePath, JsonSerializer.Serialize(Accounts)); }
 
 		internal static void Reset() { sAccounts = null; sSession = null; }
@@ -256,7 +259,7 @@ namespace PlayFab
 		{
 			Call(true, () =>
 			{
-				PlayFabAccount account = request.PlayFabId == null ? sSession : Existing(request.PlayFabId);
+				PlayFabAccount account = Named(request.PlayFabId);
 				return new GetUserDataResult { Data = Records(account, request.Keys ?? account.Data.Keys.ToList(), account != sSession) };
 			}, resultCallback, errorCallback, customData);
 		}
@@ -265,7 +268,7 @@ namespace PlayFab
 		{
 			Call(true, () =>
 			{
-				PlayFabAccount account = request.PlayFabId == null ? sSession : Existing(request.PlayFabId);
+				PlayFabAccount account = Named(request.PlayFabId);
 				return new GetPlayerCombinedInfoResult { PlayFabId = account.PlayFabId, InfoResultPayload = Payload(account, request.InfoRequestParameters) };
 			}, resultCallback, errorCallback, customData);
 		}

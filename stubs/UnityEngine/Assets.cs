@@ -200,9 +200,10 @@ namespace UnityEngine
 					return;
 				}
 				var request = new HttpRequestMessage(method, uri) { Content = content };
-				foreach (var h in headers ?? new Dictionary<string, string>())
-					if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value))
-						content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+				if (headers != null)
+					foreach (var h in headers)
+						if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value))
+							content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				HttpResponseMessage response = sClient.Send(request);
 				bytes = response.Content.ReadAsByteArrayAsync().Result;
 				if (!response.IsSuccessStatusCode)
