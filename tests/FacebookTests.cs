@@ -195,7 +195,7 @@ public class FacebookTests : SceneTest
 			RawImage avatar = new GameObject("avatar").AddComponent<RawImage>();
 			avatar.transform.SetParent(new GameObject("frame").transform);
 			avatar.transform.parent.SetParent(card.transform);
-			Constants.mVatar = null;
+			Constants.mAvatar = null;
 			fb.StartCoroutine(fb.loadUserProfilePic(profile, null, from));
 			fb.StartCoroutine(fb.loadUserProfilePicEx(avatar.gameObject, from));
 			Engine.Run(0.2f);

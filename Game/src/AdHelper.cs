@@ -5,7 +5,7 @@ using System;
 
 public class AdHelper : MonoBehaviour
 {
-	private bool mIsAdmobInterStialReady = false;
+	private bool mIsAdmobInterstitialReady = false;
 	private bool mIsChartboostInterstitialReady = false;
 
 	private const string ADMOB_IOS_BANNER_ID = "YOUR_ADMOB_IOS_BANNER_ID"; 

@@ -24,7 +24,7 @@ public class Constants
 	};
 
 
-	public  enum YAHTZEE_RROMS
+	public  enum YAHTZEE_ROOMS
 	{
 		Room_1 = 1,
 		Room_100 = 300,
@@ -41,7 +41,7 @@ public class Constants
 		return new string(Enumerable.Repeat(chars, length).Select(s => s[random.Next(s.Length)]).ToArray());
 	}
 
-	public static Texture2D mVatar;
+	public static Texture2D mAvatar;
 
 	public static string PRIVATE_ROOM_CODE = string.Empty;
 	public static bool playWithFriends = false;
@@ -55,7 +55,7 @@ public class Constants
 
 	public static int AI_GAME_DATA_INDEX = 1;
 
-	public static YAHTZEE_RROMS ROOM_TYPE = YAHTZEE_RROMS.Room_100;
+	public static YAHTZEE_ROOMS ROOM_TYPE = YAHTZEE_ROOMS.Room_100;
 	public static int REWARD_COINS = 500;
 	public  static int DAILY_BONUS_COINS = 300;
 	  

@@ -41,18 +41,18 @@ public class FBManager : MonoBehaviour {
 
 	public IEnumerator loadUserProfilePic(GameObject profileUI, Texture profTex, string url, Player player = null){
 		if(!string.IsNullOrEmpty(url)){
-			WWW wwww = new WWW(url);
-			yield return wwww;
+			WWW www = new WWW(url);
+			yield return www;
 			GameObject gObj = profileUI.transform.Find("fb").gameObject;
 
-			gObj.GetComponent<RawImage>().texture = wwww.texture as Texture2D;
+			gObj.GetComponent<RawImage>().texture = www.texture as Texture2D;
 			profTex = gObj.GetComponent<RawImage>().texture as Texture2D;
 
 			gObj.SetActive(true);
 			profileUI.transform.Find("Image").gameObject.SetActive(false);
 
 			mAvatar = profTex as Texture2D;
-			wwww.Dispose();
+			www.Dispose();
 		}else{
 			GameObject gObj = profileUI.transform.Find("fb").gameObject;
 
@@ -64,17 +64,17 @@ public class FBManager : MonoBehaviour {
 	}
 
 	public IEnumerator loadUserProfilePicEx(GameObject profileUI, string url) {
-		if(Constants.mVatar != null){
-			profileUI.GetComponent<RawImage>().texture = Constants.mVatar as Texture2D;
+		if(Constants.mAvatar != null){
+			profileUI.GetComponent<RawImage>().texture = Constants.mAvatar as Texture2D;
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);
 		}else if(!string.IsNullOrEmpty(url)){
-			WWW wwww = new WWW(url);
-			yield return wwww;
-			profileUI.GetComponent<RawImage>().texture = wwww.texture as Texture2D;
+			WWW www = new WWW(url);
+			yield return www;
+			profileUI.GetComponent<RawImage>().texture = www.texture as Texture2D;
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);
-			Constants.mVatar = profileUI.GetComponent<RawImage>().texture as Texture2D;
-			mAvatar = Constants.mVatar;
-			wwww.Dispose();
+			Constants.mAvatar = profileUI.GetComponent<RawImage>().texture as Texture2D;
+			mAvatar = Constants.mAvatar;
+			www.Dispose();
 		}else{
 			profileUI.GetComponent<RawImage>().texture = Resources.Load<Texture>("avatars/" + PreferenceManager.profileID);
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);

@@ -222,11 +222,11 @@ public class FacebookManager : MonoBehaviour {
 				}
 				Debug.LogError("GetInvitableFriendsCallback Error : " + result.Error);
 			} else {
-				JSONNode invitablrFriendsNode = JSON.Parse(result.RawResult);
-				JSONArray JSA = invitablrFriendsNode["data"].AsArray;
+				JSONNode invitableFriendsNode = JSON.Parse(result.RawResult);
+				JSONArray friendsArray = invitableFriendsNode["data"].AsArray;
 				var invitableFriendsList = new List<JSONNode>();
-				for (int i = 0; i < JSA.Count; i++)
-					invitableFriendsList.Add(JSON.Parse(JSA[i].ToString()));
+				for (int i = 0; i < friendsArray.Count; i++)
+					invitableFriendsList.Add(JSON.Parse(friendsArray[i].ToString()));
 				if (callback != null) {
 					callback(true, invitableFriendsList);
 				}

@@ -8,8 +8,8 @@ public sealed class Game {
 	public delegate void OnGameNotificationEvent(string message);
 	public static OnGameNotificationEvent onGameNotificationEvent;
 
-	public delegate void OnMessageRecievedEvent(string sender, string message);
-	public static OnMessageRecievedEvent onMessageRecievedEvent;
+	public delegate void OnMessageReceivedEvent(string sender, string message);
+	public static OnMessageReceivedEvent onMessageReceivedEvent;
 
 	public delegate void OnFriendRequestEvent(string message);
 	public static OnFriendRequestEvent onFriendRequestEvent;

@@ -335,8 +335,8 @@ public class PlayFabManager : MonoBehaviour
 					#region Ads Data
 					if (GetUserDataValue ("adsRemoved") != null) {
 						string adsData = GetUserDataValue ("adsRemoved").Value;
-						bool w_boolData;
-						Boolean.TryParse (adsData, out w_boolData);
+						bool adsRemoved;
+						Boolean.TryParse (adsData, out adsRemoved);
 					}
 					#endregion
 

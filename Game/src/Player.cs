@@ -19,7 +19,7 @@ public class Player
 	public List<GameObject> mFreeDiceGos = new List<GameObject>();
 	public List<GameObject> mLockedDiceGos = new List<GameObject>();
 
-	public int mLastYahzeeScore = -1;
+	public int mLastYahtzeeScore = -1;
 	public int mPrvsYahtzeeScore = -1;
 
 	public bool mIs1sSelected;
@@ -36,7 +36,7 @@ public class Player
 	public bool mIsSmallStraightSelected;
 	public bool mIsLargeStraightSelected;
 	public bool mIsChanceSelected;
-	public bool mIsYahtzeelected;
+	public bool mIsYahtzeeSelected;
 	public bool mIsSumApplied;
 	public GameObject mProfileUI;
 	public Texture2D[] mGuestTextures;
@@ -235,7 +235,7 @@ public class Player
 			break;
 			
 		case Constants.YAHTZEE_PROBS.Yahtzee:
-			mIsYahtzeelected = true;
+			mIsYahtzeeSelected = true;
 			break;
 		
 		}
@@ -358,8 +358,8 @@ public class Player
 		mIsSmallStraightSelected = false;
 		mIsLargeStraightSelected = false;
 		mIsChanceSelected = false;
-		mIsYahtzeelected = false;
-		mLastYahzeeScore = -1;
+		mIsYahtzeeSelected = false;
+		mLastYahtzeeScore = -1;
 		mPrvsYahtzeeScore = -1;
 		mIsSumApplied = false;
 		

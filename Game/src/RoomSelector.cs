@@ -12,7 +12,7 @@ using System.Collections.Generic;
 public class RoomSelector : MonoBehaviour
 {
 
-    public static event System.Action<Constants.YAHTZEE_RROMS> onRoomTypeSelected = delegate { };
+    public static event System.Action<Constants.YAHTZEE_ROOMS> onRoomTypeSelected = delegate { };
     public static event System.Action onRoomTypeScreenHidden = delegate { };
     public static event System.Action onWatchVideoRequest = delegate { };
 
@@ -139,7 +139,7 @@ public class RoomSelector : MonoBehaviour
 
 
     /// <summary>
-    /// reqCoins is the room's value and is also cast to YAHTZEE_RROMS, so it must equal an enum
+    /// reqCoins is the room's value and is also cast to YAHTZEE_ROOMS, so it must equal an enum
     /// value.
     /// </summary>
     public void onRoomSelected(int reqCoins)
@@ -177,12 +177,12 @@ public class RoomSelector : MonoBehaviour
 
         }
 
-        string lvlT = string.Empty;
+        string levelRange = string.Empty;
         // The top room has no upper bound in its message.
         if (minLevel == 26)
-            lvlT = "more than 25";
+            levelRange = "more than 25";
         else
-            lvlT = "between " + minLevel + " to " + maxLevel;
+            levelRange = "between " + minLevel + " to " + maxLevel;
 
 
         // Coins are compared against potValue, not reqCoins, and only the minimum level is
@@ -192,7 +192,7 @@ public class RoomSelector : MonoBehaviour
             mSoundMgr.playSfx(0);
 
             if (onRoomTypeSelected != null)
-                onRoomTypeSelected((Constants.YAHTZEE_RROMS)reqCoins);
+                onRoomTypeSelected((Constants.YAHTZEE_ROOMS)reqCoins);
 
         }
         else
@@ -201,7 +201,7 @@ public class RoomSelector : MonoBehaviour
             if (mAdHelper.mIsRewardAdReady)
             {
 
-                DialogBox.Show("Alert", "You need atleast <color=" + Constants.SPECIALWORD_COLOR + ">" + potValue + "</color> coins and level <color=" + Constants.SPECIALWORD_COLOR + ">" + lvlT + "</color> to enter the room." +
+                DialogBox.Show("Alert", "You need atleast <color=" + Constants.SPECIALWORD_COLOR + ">" + potValue + "</color> coins and level <color=" + Constants.SPECIALWORD_COLOR + ">" + levelRange + "</color> to enter the room." +
                     "\nEarn coins by watching a video ad.", "Yes", "No", (bool yes) =>
                     {
                         if (yes)
@@ -216,7 +216,7 @@ public class RoomSelector : MonoBehaviour
             else
             {
 
-                DialogBox.Show("Alert", "You need atleast <color=" + Constants.SPECIALWORD_COLOR + ">" + potValue + "</color> coins and level <color=" + Constants.SPECIALWORD_COLOR + ">" + lvlT + "</color> to enter the room.", "OK", (bool ok) =>
+                DialogBox.Show("Alert", "You need atleast <color=" + Constants.SPECIALWORD_COLOR + ">" + potValue + "</color> coins and level <color=" + Constants.SPECIALWORD_COLOR + ">" + levelRange + "</color> to enter the room.", "OK", (bool ok) =>
                 {
 
 

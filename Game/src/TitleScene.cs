@@ -57,7 +57,7 @@ public class TitleScene : MonoBehaviour
 		RoomSelector.onWatchVideoRequest += onPlayerWantToWatchVideo;
 		RoomSelector.onRoomTypeScreenHidden += onRoomSelectionHidden;
 
-		AdHelper.onRewardAdsReady += onReawardVideoAdsReady;
+		AdHelper.onRewardAdsReady += onRewardVideoAdsReady;
 		AdHelper.onRewardChips += onRewardForVideoWatched;
 
 		Leaderboard.onLeaderboardReady += onLeaderboardFetched;
@@ -78,7 +78,7 @@ public class TitleScene : MonoBehaviour
 		RoomSelector.onRoomTypeSelected -= onPlayerSelectedRoom;
 		RoomSelector.onWatchVideoRequest -= onPlayerWantToWatchVideo;
 
-		AdHelper.onRewardAdsReady -= onReawardVideoAdsReady;
+		AdHelper.onRewardAdsReady -= onRewardVideoAdsReady;
 		AdHelper.onRewardChips -= onRewardForVideoWatched;
 
 		Leaderboard.onLeaderboardReady -= onLeaderboardFetched;
@@ -475,7 +475,7 @@ public class TitleScene : MonoBehaviour
 	}
 
 
-	public void onPlayerSelectedRoom(Constants.YAHTZEE_RROMS roomType)
+	public void onPlayerSelectedRoom(Constants.YAHTZEE_ROOMS roomType)
     {
 		mRoomTypeLayout.SetActive(false);
 
@@ -489,7 +489,7 @@ public class TitleScene : MonoBehaviour
 		SceneManager.LoadSceneAsync("GameScene");
 	}
 
-	void onReawardVideoAdsReady()
+	void onRewardVideoAdsReady()
     {
 		enablevideoAdBtn();
     }
