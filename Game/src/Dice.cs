@@ -37,10 +37,10 @@ public class Dice : MonoBehaviour {
 	public int mFaceValue = -1; // specifies the last rolled value of the dice
 
 	void Start () {
-		mSpriteRenderer = (GetComponent(typeof(SpriteRenderer)) as SpriteRenderer);
-		mAnimator = (GetComponent(typeof(Animator)) as Animator);
+		mSpriteRenderer = GetComponent<SpriteRenderer>();
+		mAnimator = GetComponent<Animator>();
 		mSelection = gameObject.transform.parent.Find("selection").gameObject;
-		mCollider = gameObject.GetComponent(typeof(BoxCollider)) as BoxCollider;
+		mCollider = gameObject.GetComponent<BoxCollider>();
 		mAudioSrc = GetComponent<AudioSource>();
 	}
 
@@ -91,7 +91,6 @@ public class Dice : MonoBehaviour {
 	private void setRandomRotation() {
 		float[] diceRotations = new float[8]{5.95f, 10.89f, 333.5f, 320.0f, 18.2f, 289.6f, 240.4f, 45.2f};
 
-		Transform transform = gameObject.GetComponent(typeof(Transform)) as Transform;
 		float randomRot = diceRotations[UnityEngine.Random.Range(0, diceRotations.Length)];
 
 		transform.rotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, randomRot));

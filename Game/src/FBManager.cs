@@ -45,7 +45,7 @@ public class FBManager : MonoBehaviour {
 			yield return www;
 			GameObject gObj = profileUI.transform.Find("fb").gameObject;
 
-			gObj.GetComponent<RawImage>().texture = www.texture as Texture2D;
+			gObj.GetComponent<RawImage>().texture = www.texture;
 			profTex = gObj.GetComponent<RawImage>().texture as Texture2D;
 
 			gObj.SetActive(true);
@@ -65,12 +65,12 @@ public class FBManager : MonoBehaviour {
 
 	public IEnumerator loadUserProfilePicEx(GameObject profileUI, string url) {
 		if(Constants.mAvatar != null){
-			profileUI.GetComponent<RawImage>().texture = Constants.mAvatar as Texture2D;
+			profileUI.GetComponent<RawImage>().texture = Constants.mAvatar;
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);
 		}else if(!string.IsNullOrEmpty(url)){
 			WWW www = new WWW(url);
 			yield return www;
-			profileUI.GetComponent<RawImage>().texture = www.texture as Texture2D;
+			profileUI.GetComponent<RawImage>().texture = www.texture;
 			profileUI.transform.parent.transform.parent.gameObject.SetActive(true);
 			Constants.mAvatar = profileUI.GetComponent<RawImage>().texture as Texture2D;
 			mAvatar = Constants.mAvatar;

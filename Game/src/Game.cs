@@ -69,7 +69,7 @@ public sealed class Game {
 			didLevelup = true;
 		}
 
-		normalizedXP = (float)(PlayFabManager.instance.playerXP - xpMin) / (float)(xpMax - xpMin);
+		normalizedXP = (float)(PlayFabManager.instance.playerXP - xpMin) / (xpMax - xpMin);
 
 		if (callback != null) {
 			callback(curLevel, normalizedXP, didLevelup);

@@ -837,10 +837,8 @@ public class PlayFabManager : MonoBehaviour
 
 	public void UpdatePlayerXP (int amount, bool increase = true)
 	{
-		int xpToAdd = 0;
-		xpToAdd = amount;
-		Debug.Log ("playerXP : " + playerXP + " UpdatePlayerXP : " + xpToAdd);
-		playerXP = increase ? playerXP + xpToAdd : playerXP - xpToAdd;
+		Debug.Log ("playerXP : " + playerXP + " UpdatePlayerXP : " + amount);
+		playerXP = increase ? playerXP + amount : playerXP - amount;
 	}
 
 	public void SubmitStats(string statisticName, int statisticValue)

@@ -289,8 +289,7 @@ public class PreferenceManager : MonoBehaviour {
             // DateTime.ToBinary text. Read it back with Int64.Parse and DateTime.FromBinary.
             DateTime defaultTimeBinary = DateTime.Now.Date.AddDays(-1);
 
-            string timeBinary = PlayerPrefs.GetString("playerLastSession", defaultTimeBinary.ToBinary().ToString());
-            return timeBinary;
+            return PlayerPrefs.GetString("playerLastSession", defaultTimeBinary.ToBinary().ToString());
         }
         set
 		{
@@ -304,9 +303,7 @@ public class PreferenceManager : MonoBehaviour {
     {
         get
         {
-            DateTime ticketRefreshBinary = DateTime.Now;
-            string timeBinary = PlayerPrefs.GetString("playerTicketSession");
-            return timeBinary;
+            return PlayerPrefs.GetString("playerTicketSession");
         }
         set
         {

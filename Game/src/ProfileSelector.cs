@@ -72,7 +72,7 @@ public class ProfileSelector : MonoBehaviour
             PlayFabManager.instance.GetProfileSprite((Sprite sprite) =>
             {
                 if (sprite != null)
-                    mProfileImage.texture = sprite.texture as Texture;
+                    mProfileImage.texture = sprite.texture;
             });
                    
          });
