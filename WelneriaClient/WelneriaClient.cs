@@ -61,8 +61,8 @@ class WelneriaClient
 
 	void ReceiveAsyncResponse ()
 	{
-	  AsyncCallback asynCallback = new AsyncCallback(onWelneriaAsyncMessage);
-	  mWelneriaSocket.BeginReceive( mWelneriaMsg, 0, mWelneriaMsg.Length, SocketFlags.None, asynCallback, 0);
+	  AsyncCallback asyncCallback = new AsyncCallback(onWelneriaAsyncMessage);
+	  mWelneriaSocket.BeginReceive( mWelneriaMsg, 0, mWelneriaMsg.Length, SocketFlags.None, asyncCallback, 0);
 	}
 	public void onWelneriaAsyncMessage (IAsyncResult ar)
 	{
@@ -91,8 +91,8 @@ class WelneriaClient
 		mGameMsg [1] = CODE_SHOWUP;
 
 	    // Synchronous
-		string synName = name + " (sync)";
-		mAscii.GetBytes( synName, 0, synName.Length, mGameMsg, 2);
+		string syncName = name + " (sync)";
+		mAscii.GetBytes( syncName, 0, syncName.Length, mGameMsg, 2);
 		mWelneriaSocket.Send(mGameMsg);
 
 		ReceiveResponse();

@@ -31,7 +31,7 @@ public class Dice : MonoBehaviour {
 	
 	// ...State variable...
 	private bool isAnimating = false;
-	private bool isForeStop = false; // specifies if the dice animation has been forcefully stopped
+	private bool isForceStop = false; // specifies if the dice animation has been forcefully stopped
 	public bool mCanSelect = false; // specifies if the dice can be locked
 	public bool mSelected = false; // specifies if the dice is selected
 	public int mFaceValue = -1; // specifies the last rolled value of the dice
@@ -57,7 +57,7 @@ public class Dice : MonoBehaviour {
 	public void startAnimation(int faceIndex) {
 		if(mSelected == false){
 			isAnimating = true;
-			isForeStop = false;
+			isForceStop = false;
 
 			mFaceIndex = faceIndex;
 			playDiceRollSound();
@@ -78,12 +78,12 @@ public class Dice : MonoBehaviour {
 		mSpriteRenderer.sprite = img;
 		mFaceValue = SPRITE_TO_VAL_MAP[mSprites[mFaceIndex]];
 
-		if(onDiceRollComplete != null && isForeStop == false){ onDiceRollComplete(gameObject); } 
+		if(onDiceRollComplete != null && isForceStop == false){ onDiceRollComplete(gameObject); } 
 		stopDiceRollSound();
 	}
 
-	public void foreStopDiceRoll() {
-		isForeStop = true;
+	public void forceStopDiceRoll() {
+		isForceStop = true;
 		mAnimator.enabled = false;
 	}
 

@@ -12,7 +12,7 @@ public class LeaderboardEntry {
 	public string DisplayName;
 	public string PlayFabId;
 	public int Position;
-	public int StatPosition;
+	public int StatValue;
 	public string wins = string.Empty;
 	public string levels = string.Empty;
 	public Texture2D avatar;
@@ -25,7 +25,7 @@ public class LeaderboardEntry {
 		PlayFabId = entry.PlayFabId;
 		Position = entry.Position+1;
 		avatarUrl = entry.Profile.AvatarUrl;
-		StatPosition = entry.StatValue;
+		StatValue = entry.StatValue;
 
 
 	}

@@ -37,7 +37,7 @@ public class LeaderboardItem : MonoBehaviour {
 
 		if( isWins == true )
 		{
-			coins.text = "WINS " + entry.StatPosition;
+			coins.text = "WINS " + entry.StatValue;
 			
 			entry.fetchLevels( (string levels)=>{
 				
@@ -47,7 +47,7 @@ public class LeaderboardItem : MonoBehaviour {
 		}
 		else
 		{
-			level.text = "LEVEL " + entry.StatPosition;
+			level.text = "LEVEL " + entry.StatValue;
 			
 			entry.fetchWins( (string wins)=>{
 				
